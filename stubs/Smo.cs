@@ -34,12 +34,14 @@ namespace Microsoft.SqlServer.Management.Smo.Agent
 
         public JobServer Jobs => this;
 
-        public Job this[string name] => File.Exists(Path.Combine(Folder, name + ".job")) ? new Job(this, name, 0) : null;
+        public Job this[string name] => File.Exists(PathOf(name)) ? new Job(this, name, 0) : null;
+
+        internal string PathOf(string jobName) => Path.Combine(Folder, jobName + ".job");
     }
 
     public class Job(JobServer server, string name, int categoryId)
     {
-        private readonly string path = Path.Combine(server.Folder, name + ".job");
+        private readonly string path = server.PathOf(name);
 
         public string Description { get; set; }
         public int CategoryType { get; set; }
